@@ -1,0 +1,40 @@
+using System.Drawing;
+using System.IO;
+using OBDAVIO.Lib.Data.Coding;
+using Xunit;
+
+namespace OBDAVIO.Lib.Tests
+{
+    public class QRCodeTests
+    {
+        private const string Code = "https://example.org/item/42";
+
+        private static string Decode(Bitmap bitmap)
+        {
+            return new ZXing.BarcodeReader().Decode(bitmap)?.Text;
+        }
+
+        private static Bitmap LoadPng(byte[] png)
+        {
+            return new Bitmap(new MemoryStream(png));
+        }
+
+        [Fact]
+        public void EncodeGivesSquarePngOfTheCode()
+        {
+            Bitmap png = LoadPng(QRCode.Encode(Code, 200));
+
+            Assert.Equal(new Size(200, 200), png.Size);
+            Assert.Equal(Code, Decode(png));
+        }
+
+        [Fact]
+        public void EncodeToBitmapGivesSquareBitmapOfTheCode()
+        {
+            Bitmap bitmap = QRCode.EncodeToBitmap(Code, 150);
+
+            Assert.Equal(new Size(150, 150), bitmap.Size);
+            Assert.Equal(Code, Decode(bitmap));
+        }
+    }
+}
