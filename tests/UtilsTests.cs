@@ -62,6 +62,16 @@ namespace OBDAVIO.Lib.Tests
         }
 
         [Fact]
+        public void EventLogWithTypeNamesTheCaller()
+        {
+            EXETracer.EventLog(CMDLOGType.Warning, CMDLOGLevel.Mid, "five-argument", folder, "trace.log");
+
+            string line = File.ReadAllLines(Path.Combine(folder, "trace.log")).Single();
+            Assert.Contains("WARNING - five-argument", line);
+            Assert.Contains(":" + nameof(EventLogWithTypeNamesTheCaller) + "#", line);
+        }
+
+        [Fact]
         public void InfereSchemaDeclaresRootAndRepeatedChild()
         {
             Directory.CreateDirectory(folder);

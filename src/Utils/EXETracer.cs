@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 
@@ -35,7 +36,7 @@ namespace OBDAVIO.Lib.Utils
         /// </summary>
         public static void EventLog(CMDLOGType type, CMDLOGLevel level, string message, string PathName, string FileName)
         {
-            StackFrame stackFrame = new StackFrame(2, true);
+            StackFrame stackFrame = new StackTrace(true).GetFrames().First(f => f.GetMethod().DeclaringType != typeof(EXETracer));
             string completeFileName = Path.Combine(PathName, FileName);
             try
             {
