@@ -36,5 +36,17 @@ namespace OBDAVIO.Lib.Tests
             Assert.Equal(new Size(150, 150), bitmap.Size);
             Assert.Equal(Code, Decode(bitmap));
         }
+
+        [Fact]
+        public void EncodeWithTitleAndCodeStringAddsThemAroundTheCode()
+        {
+            Bitmap withText = LoadPng(QRCode.Encode(Code, 200, true, "Item 42"));
+            Bitmap plain = LoadPng(QRCode.Encode(Code, 200, false, ""));
+
+            Assert.Equal(200, withText.Width);
+            Assert.True(withText.Height > 200);
+            Assert.Equal(Code, Decode(withText));
+            Assert.Equal(new Size(200, 200), plain.Size);
+        }
     }
 }

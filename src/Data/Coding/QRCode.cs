@@ -11,11 +11,14 @@ namespace OBDAVIO.Lib.Data.Coding
         private static string exeConfigPath;
         public static byte[] Encode(string code, int barSize)
         {
+            return Encode(new Qrcode(), code, barSize);
+        }
+
+        private static byte[] Encode(Qrcode qrCode, string code, int barSize)
+        {
 
             // save to memory rather than physically to disk
             MemoryStream msQRCode = new MemoryStream();
-
-            Qrcode qrCode = new Qrcode();
 
             // build the image
             Bitmap b = qrCode.GenerateQR(barSize, barSize, code);
@@ -39,7 +42,7 @@ namespace OBDAVIO.Lib.Data.Coding
             try
             {
                 config = ConfigurationManager.OpenExeConfiguration(exeConfigPath);
-                return Encode(code, barSize);
+                return Encode(new Qrcode { Title = title, ShowCodeString = showCodeString }, code, barSize);
             }
             catch (Exception ex)
             {
@@ -102,7 +105,42 @@ namespace OBDAVIO.Lib.Data.Coding
                 bcw.Format = ZXing.BarcodeFormat.QR_CODE;
 
                 System.Drawing.Bitmap bmpBarcode = bcw.Write(text);
-                return bmpBarcode;
+
+                // without title and code string the barcode is the whole image
+                if (string.IsNullOrEmpty(Title) && !ShowCodeString)
+                    return bmpBarcode;
+
+                Font font = SystemFonts.DefaultFont;
+
+                // measure the items: title above, barcode, code string below
+                using (Graphics g = Graphics.FromImage(bmpBarcode))
+                {
+                    if (!string.IsNullOrEmpty(Title))
+                        _titleSize = g.MeasureString(Title, font, width);
+                    if (ShowCodeString)
+                        _codeStringSize = g.MeasureString(text, font, width);
+                }
+                _barCodeSize = bmpBarcode.Size;
+
+                float barCodeTop = _titleSize.IsEmpty ? 0 : _titleSize.Height + _itemSepHeight;
+                float codeStringTop = barCodeTop + _barCodeSize.Height + _itemSepHeight;
+                float totalHeight = _codeStringSize.IsEmpty ? barCodeTop + _barCodeSize.Height : codeStringTop + _codeStringSize.Height;
+
+                // compose the items centred on white
+                System.Drawing.Bitmap bmpLayout = new System.Drawing.Bitmap(width, (int)Math.Ceiling(totalHeight));
+                using (Graphics g = Graphics.FromImage(bmpLayout))
+                using (StringFormat centred = new StringFormat { Alignment = StringAlignment.Center })
+                {
+                    g.Clear(Color.White);
+                    if (!string.IsNullOrEmpty(Title))
+                        g.DrawString(Title, font, Brushes.Black, new RectangleF(0, 0, width, _titleSize.Height), centred);
+                    g.DrawImage(bmpBarcode, (width - _barCodeSize.Width) / 2, barCodeTop, _barCodeSize.Width, _barCodeSize.Height);
+                    if (ShowCodeString)
+                        g.DrawString(text, font, Brushes.Black, new RectangleF(0, codeStringTop, width, _codeStringSize.Height), centred);
+                }
+                bmpBarcode.Dispose();
+
+                return bmpLayout;
             }
         }
     }
