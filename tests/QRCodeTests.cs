@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using OBDAVIO.Lib.Data.Coding;
 using Xunit;
 
@@ -22,8 +23,11 @@ namespace OBDAVIO.Lib.Tests
         [Fact]
         public void EncodeGivesSquarePngOfTheCode()
         {
-            Bitmap png = LoadPng(QRCode.Encode(Code, 200));
+            byte[] bytes = QRCode.Encode(Code, 200);
+            Bitmap png = LoadPng(bytes);
 
+            // the bytes end with the PNG's IEND chunk and its CRC, nothing after it
+            Assert.Equal(new byte[] { 0x49, 0x45, 0x4E, 0x44, 0xAE, 0x42, 0x60, 0x82 }, bytes.Skip(bytes.Length - 8));
             Assert.Equal(new Size(200, 200), png.Size);
             Assert.Equal(Code, Decode(png));
         }

@@ -29,7 +29,7 @@ namespace OBDAVIO.Lib.Data.Coding
             // flush the settings
             exeConfigPath = null;
 
-            return msQRCode.GetBuffer(); // return the buffer, it's what we need
+            return msQRCode.ToArray(); // return the PNG bytes alone, without the unused end of the buffer
         }
 
         public static byte[] Encode(string code, int barSize, bool showCodeString, string title)
