@@ -132,10 +132,10 @@ namespace OBDAVIO.Lib.Data.Coding
                 using (StringFormat centred = new StringFormat { Alignment = StringAlignment.Center })
                 {
                     g.Clear(Color.White);
-                    if (!string.IsNullOrEmpty(Title))
+                    if (!_titleSize.IsEmpty)
                         g.DrawString(Title, font, Brushes.Black, new RectangleF(0, 0, width, _titleSize.Height), centred);
                     g.DrawImage(bmpBarcode, (width - _barCodeSize.Width) / 2, barCodeTop, _barCodeSize.Width, _barCodeSize.Height);
-                    if (ShowCodeString)
+                    if (!_codeStringSize.IsEmpty)
                         g.DrawString(text, font, Brushes.Black, new RectangleF(0, codeStringTop, width, _codeStringSize.Height), centred);
                 }
                 bmpBarcode.Dispose();
