@@ -23,7 +23,8 @@ namespace OBDAVIO.Lib.Utils
             XmlSchemaInference schemaInference = new XmlSchemaInference();
 
             //  Use the schema inference subclass to create the XmlSchemaSet
-            schemaSet = schemaInference.InferSchema(reader);
+            using (reader)
+                schemaSet = schemaInference.InferSchema(reader);
             //write schema
             foreach (XmlSchema s in schemaSet.Schemas())
             {

@@ -24,7 +24,8 @@ namespace OBDAVIO.Lib.Data.Coding
             Bitmap b = qrCode.GenerateQR(barSize, barSize, code);
 
             // save the stream
-            b.Save(msQRCode, System.Drawing.Imaging.ImageFormat.Png);
+            using (b)
+                b.Save(msQRCode, System.Drawing.Imaging.ImageFormat.Png);
 
             // flush the settings
             exeConfigPath = null;
