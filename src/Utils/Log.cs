@@ -63,11 +63,11 @@ namespace OBDAVIO.Lib.Utils
             string ret = "";
             string strLog = "";
 
-            using (StreamReader wrr = File.OpenText(nomeFile))
+            using (StreamReader reader = File.OpenText(nomeFile))
             {
                 try
                 {
-                    while ((strLog = wrr.ReadLine()) != null)
+                    while ((strLog = reader.ReadLine()) != null)
                     {
                         ret = ret + strLog + "\r\n";
                     }
